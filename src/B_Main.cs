@@ -597,6 +597,9 @@ namespace AirParrotNative
         {
             this.currentDevices = null;
             this.lastSelectedApplication = null;
+            this.voidContextHandle = GCHandle.Alloc(this);
+            this.controller = Module1.APConnectionControllerCreate((void*) GCHandle.ToIntPtr(this.voidContextHandle), &DeviceFoundCallback, &RemotePairingRequestedCallback);
+            this.adController = Module1.SQInAppAdControllerCreate();
         }
     }
 
