@@ -14,6 +14,7 @@ using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Text.Json;
+using SQDictionaryEntries = System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<System.IntPtr, System.IntPtr>>;
 
 public struct _SQString { }
 public struct _SQArray { }
@@ -104,7 +105,8 @@ public static unsafe class Module1
 
     internal static Dictionary<string, string> LoadStore(bool secure)
     {
-        return File.Exists(StorePath(secure)) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(StorePath(secure))) : new Dictionary<string, string>();
+        string path = StorePath(secure);
+        return File.Exists(path) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(path)) : new Dictionary<string, string>();
     }
 
     // Squirrels foundation
@@ -151,18 +153,18 @@ public static unsafe class Module1
 
     public static uint SQDictionaryCount(_SQDictionary* dictionary)
     {
-        return (uint) Obj<List<KeyValuePair<IntPtr, IntPtr>>>(dictionary).Count;
+        return (uint) Obj<SQDictionaryEntries>(dictionary).Count;
     }
 
     public static void* SQDictionaryKeyAtIndex(_SQDictionary* dictionary, uint index)
     {
-        return (void*) Obj<List<KeyValuePair<IntPtr, IntPtr>>>(dictionary)[(int) index].Key;
+        return (void*) Obj<SQDictionaryEntries>(dictionary)[(int) index].Key;
     }
 
     public static void* SQDictionaryObjectForKey(_SQDictionary* dictionary, void* key)
     {
         string name = dsm((_SQString*) key);
-        return (void*) Obj<List<KeyValuePair<IntPtr, IntPtr>>>(dictionary).Find(entry => dsm((_SQString*) entry.Key) == name).Value;
+        return (void*) Obj<SQDictionaryEntries>(dictionary).Find(entry => dsm((_SQString*) entry.Key) == name).Value;
     }
 
     // Devices and Quick Connect
@@ -558,10 +560,10 @@ public static unsafe class Module1
 
     public static _SQDictionary* APConnectionControllerGetPairedRemotes(__APConnectionController* controller)
     {
-        List<KeyValuePair<IntPtr, IntPtr>> remotes = new List<KeyValuePair<IntPtr, IntPtr>>();
+        SQDictionaryEntries remotes = new SQDictionaryEntries();
         foreach (KeyValuePair<int, string> remote in Controller(controller).PairedRemotes)
         {
-            List<KeyValuePair<IntPtr, IntPtr>> entries = new List<KeyValuePair<IntPtr, IntPtr>>
+            SQDictionaryEntries entries = new SQDictionaryEntries
             {
                 KeyValuePair.Create((IntPtr) dso("id"), (IntPtr) dso(remote.Key.ToString())),
                 KeyValuePair.Create((IntPtr) dso("name"), (IntPtr) dso(remote.Value))
