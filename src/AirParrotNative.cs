@@ -95,8 +95,7 @@ namespace AirParrotNative
             IntPtr ptr = Marshal.StringToHGlobalAnsi(quickConnectCode);
             sbyte* pointer = (sbyte*) ptr.ToPointer();
             string str = new string(Module1.APRFBase30DecodeIP(pointer));
-            IntPtr ptr2 = new IntPtr((void*) pointer);
-            Marshal.FreeHGlobal(ptr2);
+            Marshal.FreeHGlobal(ptr);
             return str;
         }
 
@@ -122,7 +121,6 @@ namespace AirParrotNative
 
         public unsafe SQWCaptureType GetCaptureType()
         {
-            SQWCaptureType sQWCaptureDisplay = SQWCaptureType.SQWCaptureDisplay;
             switch (Module1.APConnectionControllerGetCaptureType(this.controller))
             {
                 case SQCaptureType.kSQAppleDisplay:
@@ -140,7 +138,7 @@ namespace AirParrotNative
                 case SQCaptureType.kSQCaptureApp:
                     return SQWCaptureType.SQWCaptureApp;
             }
-            return sQWCaptureDisplay;
+            return SQWCaptureType.SQWCaptureDisplay;
         }
 
         public unsafe SQMDNSService GetDeviceWithNativeDevice(__APDevice* device)
@@ -360,8 +358,7 @@ namespace AirParrotNative
             IntPtr ptr = Marshal.StringToHGlobalAnsi(code);
             sbyte* pointer = (sbyte*) ptr.ToPointer();
             __APDevice* device = Module1.APConnectionControllerConnectToDeviceWithCode(this.controller, pointer);
-            IntPtr ptr2 = new IntPtr((void*) pointer);
-            Marshal.FreeHGlobal(ptr2);
+            Marshal.FreeHGlobal(ptr);
             if (device != null)
             {
                 SQMDNSService service = new SQMDNSService(device);
@@ -489,8 +486,7 @@ namespace AirParrotNative
             sbyte* pointer = (sbyte*) ptr.ToPointer();
             _SQString* strPtr = Module1.SQStringWithCString(pointer, 0);
             Module1.APConnectionControllerSetSavedPasswordForDevice(this.controller, strPtr, device.nativeDevice, savePassword);
-            IntPtr ptr2 = new IntPtr((void*) pointer);
-            Marshal.FreeHGlobal(ptr2);
+            Marshal.FreeHGlobal(ptr);
             Module1.SQObjectRelease(strPtr);
         }
 
@@ -546,8 +542,7 @@ namespace AirParrotNative
             {
                 Module1.APConnectionControllerSetResourcePath(this.controller, pointer);
             }
-            IntPtr ptr2 = new IntPtr((void*) pointer);
-            Marshal.FreeHGlobal(ptr2);
+            Marshal.FreeHGlobal(ptr);
         }
         public void SetStretchAppsToFillScreen([MarshalAs(UnmanagedType.U1)] bool stretchToFill)
         {
