@@ -402,16 +402,7 @@ namespace AirParrotNative
 
         public unsafe void SetAudioOnly([MarshalAs(UnmanagedType.U1)] bool isAudioOnly)
         {
-            int num;
-            if (!isAudioOnly)
-            {
-                num = 0;
-            }
-            else
-            {
-                num = 1;
-            }
-            Module1.APConnectionControllerSetAudioOnly(this.controller, (byte) num);
+            Module1.APConnectionControllerSetAudioOnly(this.controller, (byte) (isAudioOnly ? 1 : 0));
         }
 
         public void SetAutoReconnect([MarshalAs(UnmanagedType.U1)] bool reconnect)
@@ -429,16 +420,7 @@ namespace AirParrotNative
 
         public unsafe void SetForce720p([MarshalAs(UnmanagedType.U1)] bool force)
         {
-            int num;
-            if (!force)
-            {
-                num = 0;
-            }
-            else
-            {
-                num = 1;
-            }
-            Module1.APConnectionControllerSetForce720p(this.controller, (byte) num);
+            Module1.APConnectionControllerSetForce720p(this.controller, (byte) (force ? 1 : 0));
         }
 
         public unsafe void SetIsMDNSListVisible([MarshalAs(UnmanagedType.U1)] bool isVisible)
@@ -448,16 +430,7 @@ namespace AirParrotNative
 
         public unsafe void SetMedia([MarshalAs(UnmanagedType.U1)] bool isMedia)
         {
-            int num;
-            if (!isMedia)
-            {
-                num = 0;
-            }
-            else
-            {
-                num = 1;
-            }
-            Module1.APConnectionControllerSetMediaOnly(this.controller, (byte) num);
+            Module1.APConnectionControllerSetMediaOnly(this.controller, (byte) (isMedia ? 1 : 0));
         }
 
         public unsafe void SetMediaLocation(string mediaUrl)
@@ -492,16 +465,7 @@ namespace AirParrotNative
 
         public unsafe void SetPlayState([MarshalAs(UnmanagedType.U1)] bool isPlaying)
         {
-            int num;
-            if (!isPlaying)
-            {
-                num = 0;
-            }
-            else
-            {
-                num = 1;
-            }
-            Module1.APConnectionControllerSetPlayState(this.controller, (byte) num);
+            Module1.APConnectionControllerSetPlayState(this.controller, (byte) (isPlaying ? 1 : 0));
         }
 
         public unsafe void SetPRD([MarshalAs(UnmanagedType.U1)] bool prd)
