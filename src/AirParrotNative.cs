@@ -191,9 +191,9 @@ namespace AirParrotNative
             _SQString* p = Module1.APConnectionControllerGetMediaLocation(this.controller);
             if (p != null)
             {
-                _SQString* strPtr2 = Module1.SQStringLastPathComponent(Module1.SQStringCString(p));
-                string str = CLRConverters.SQStringToCLRString(strPtr2);
-                Module1.SQObjectRelease(strPtr2);
+                _SQString* fileNameRef = Module1.SQStringLastPathComponent(Module1.SQStringCString(p));
+                string str = CLRConverters.SQStringToCLRString(fileNameRef);
+                Module1.SQObjectRelease(fileNameRef);
                 return str;
             }
             return null;
@@ -220,18 +220,18 @@ namespace AirParrotNative
             _SQDictionary* dictionaryRef = Module1.APConnectionControllerGetPairedRemotes(this.controller);
             if (dictionaryRef != null)
             {
-                int num3 = (int) Module1.SQDictionaryCount(dictionaryRef);
-                int num2 = 0;
-                if (0 < num3)
+                int count = (int) Module1.SQDictionaryCount(dictionaryRef);
+                int index = 0;
+                if (0 < count)
                 {
                     do
                     {
-                        void* keyRef = Module1.SQDictionaryKeyAtIndex(dictionaryRef, (uint) num2);
+                        void* keyRef = Module1.SQDictionaryKeyAtIndex(dictionaryRef, (uint) index);
                         APRemoteDevice item = new APRemoteDevice((_SQDictionary*) Module1.SQDictionaryObjectForKey(dictionaryRef, keyRef));
                         list.Add(item);
-                        num2++;
+                        index++;
                     }
-                    while (num2 < num3);
+                    while (index < count);
                 }
             }
             return list;
@@ -528,8 +528,8 @@ namespace AirParrotNative
         public unsafe void SetValueInKVStore(string key, string value, [MarshalAs(UnmanagedType.U1)] bool useSecure, [MarshalAs(UnmanagedType.U1)] bool deferPersist)
         {
             _SQString* strRef = Module1.dso(key);
-            _SQString* strPtr2 = Module1.dso(value);
-            Module1.APConnectionControllerStoreValueInKVStore(this.controller, strRef, strPtr2, useSecure, deferPersist);
+            _SQString* valueRef = Module1.dso(value);
+            Module1.APConnectionControllerStoreValueInKVStore(this.controller, strRef, valueRef, useSecure, deferPersist);
         }
 
         public unsafe void SetVolumeLevel(float volumeLevel)
